@@ -20,6 +20,9 @@ using System.Runtime.InteropServices;
 // If you need to expose a type to COM, use [ComVisible(true)] on that type.
 [assembly: ComVisible(false)]
 
+// The tests drive the internal forms and the script executor.
+[assembly: InternalsVisibleTo("LanvoZa.Tests")]
+
 // The following GUID is for the ID of the typelib if this project is exposed to COM
 [assembly: Guid("f441cf92-20fb-474d-aab6-8f914599959b")]
 
