@@ -1,0 +1,31 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+// The forms, the static Options and the one server on port 1433 are shared: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SelsaRen.Package.Tests
+{
+    /// <summary>Reaches the private parts of the program's forms and classes.</summary>
+    internal static class Private
+    {
+        public static T Get<T>(object target, string field)
+        {
+            return (T)target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+        }
+
+        public static void SetStatic(Type type, string field, object value)
+        {
+            type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
+        }
+
+        /// <summary>Shows the form modally and, once it is up, does what a user would do in it.</summary>
+        public static DialogResult ShowAndDo(Form form, Action action)
+        {
+            form.Shown += delegate { form.BeginInvoke(action); };
+            return form.ShowDialog();
+        }
+    }
+}
