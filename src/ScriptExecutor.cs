@@ -306,10 +306,10 @@ namespace SelsaRen.Package
 							if(currentPosition2 > 99)
 							{
 								currentPosition2 = 0;
-								// Each event adds 2 to the position for about 100 characters, so
-								// with a 10000-byte file (one percent = 100) the value is 200 *
-								// 100 / 100 = 200 after 100 events.
-								currentPosition = currentPosition + 2;
+								// Each event adds 1 to the position for about 100 characters, so
+								// with a 10000-byte file (one percent = 100) the value is 100 *
+								// 100 / 100 = 100 after 100 events.
+								currentPosition = currentPosition + 1;
 								OnStatus(new ProgressEventArgs("Execute SQL script", (int)((currentPosition * 100) / onePercentOfLength)));
 							}						
 
@@ -359,7 +359,11 @@ namespace SelsaRen.Package
 								lineBuilder.Append(symbol);						
 						}
 
-						// Text after the last GO still runs as a final batch.
+						// Text after the last GO still runs as a final batch, with its last line
+						// when no newline ends that line.
+						if(lineBuilder.ToString().ToUpper().Trim() != "GO")
+							statementBuilder.Append(lineBuilder.ToString());
+
 						if (statementBuilder.Length > 0)
 						{
 							ExecuteStatement(ref errors, statementBuilder);
