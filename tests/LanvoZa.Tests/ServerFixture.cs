@@ -87,6 +87,15 @@ namespace SelsaRen.Package.Tests
             return null;
         }
 
+        /// <summary>A new database that already holds the package's first table: its first batch fails.</summary>
+        public string DatabaseWithOwners()
+        {
+            string name = NewDatabaseName();
+            Scalar("master", "CREATE DATABASE [" + name + "]");
+            Scalar(name, "CREATE TABLE [Owners] ([OwnerID] INT NOT NULL PRIMARY KEY, [Name] NVARCHAR(100) NOT NULL, [Phone] NVARCHAR(20) NULL)");
+            return name;
+        }
+
         private static SqlConnection Connect(string database)
         {
             var builder = new SqlConnectionStringBuilder { DataSource = "127.0.0.1", InitialCatalog = database, UserID = Login, Password = Password, Pooling = false };

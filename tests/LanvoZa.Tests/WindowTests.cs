@@ -134,19 +134,10 @@ namespace SelsaRen.Package.Tests
             Assert.Contains("master", databases);
         }
 
-        /// <summary>A database that already holds the first table of the package: its first batch fails.</summary>
-        private string DatabaseWithOwners()
-        {
-            string name = ServerFixture.NewDatabaseName();
-            server.Scalar("master", "CREATE DATABASE [" + name + "]");
-            server.Scalar(name, "CREATE TABLE [Owners] ([OwnerID] INT NOT NULL PRIMARY KEY, [Name] NVARCHAR(100) NOT NULL, [Phone] NVARCHAR(20) NULL)");
-            return name;
-        }
-
         [Fact]
         public void AbortStopsAtTheFirstSqlError()
         {
-            string name = DatabaseWithOwners();
+            string name = server.DatabaseWithOwners();
             ScriptExecutor executor = Executor(name, false);
             executor.DatabaseInfo.TransactionMode = ErrorHandling.Abort;
 
@@ -160,7 +151,7 @@ namespace SelsaRen.Package.Tests
         [Fact]
         public void IgnoreRunsTheRestAndEndsWithErrors()
         {
-            string name = DatabaseWithOwners();
+            string name = server.DatabaseWithOwners();
             ScriptExecutor executor = Executor(name, false);
             executor.DatabaseInfo.TransactionMode = ErrorHandling.Ignore;
 
