@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Text;
 using Xunit;
 
@@ -17,35 +16,6 @@ namespace SelsaRen.Package.Tests
             this.server = server;
         }
 
-        /// <summary>Runs a plain, uncompressed script in place of the package, then puts the package back.</summary>
-        private static void Execute(ScriptExecutor executor, string script)
-        {
-            Options.UseCompression = false;
-            File.WriteAllText(ServerFixture.InstalledScript, script);
-            try
-            {
-                executor.Execute();
-            }
-            finally
-            {
-                Options.UseCompression = true;
-                File.Copy(ServerFixture.Package, ServerFixture.InstalledScript, true);
-            }
-        }
-
-        private static ScriptExecutor NewDatabase(string name)
-        {
-            return new ScriptExecutor
-            {
-                ServerName = "127.0.0.1",
-                DatabaseName = name,
-                UserName = ServerFixture.Login,
-                Password = ServerFixture.Password,
-                IntegratedSecurity = false,
-                CreateDatabase = true,
-            };
-        }
-
         [Fact]
         public void ProgressFollowsTheCharactersReadUpToOneHundred()
         {
@@ -53,10 +23,10 @@ namespace SelsaRen.Package.Tests
             for (int i = 0; i < 60; i++)
                 script.AppendFormat("INSERT INTO [Log] ([ID], [Text]) VALUES ({0}, 'entry number {0}')\nGO\n", i);
             var percents = new List<int>();
-            ScriptExecutor executor = NewDatabase(ServerFixture.NewDatabaseName());
+            ScriptExecutor executor = ServerFixture.Executor(ServerFixture.NewDatabaseName(), true);
             executor.Status += (sender, e) => percents.Add(e.Percent);
 
-            Execute(executor, script.ToString());
+            ServerFixture.WithScript(script.ToString(), executor.Execute);
 
             Assert.True(script.Length > 3000);
             Assert.All(percents, percent => Assert.InRange(percent, 0, 100));
@@ -68,7 +38,7 @@ namespace SelsaRen.Package.Tests
         {
             string name = ServerFixture.NewDatabaseName();
 
-            Execute(NewDatabase(name), "CREATE TABLE [Log] ([ID] INT)\nGO\nINSERT INTO [Log] ([ID]) VALUES (1)");
+            ServerFixture.WithScript("CREATE TABLE [Log] ([ID] INT)\nGO\nINSERT INTO [Log] ([ID]) VALUES (1)", ServerFixture.Executor(name, true).Execute);
 
             Assert.Equal(1, Convert.ToInt32(server.Scalar(name, "SELECT COUNT(*) FROM [Log]")));
         }

@@ -57,6 +57,36 @@ namespace SelsaRen.Package.Tests
                 throw new InvalidOperationException("The SQL Server stand-in did not start.");
         }
 
+        /// <summary>What Main's Run button hands the executor for SQL Server Authentication.</summary>
+        internal static ScriptExecutor Executor(string database, bool createDatabase)
+        {
+            return new ScriptExecutor
+            {
+                ServerName = "127.0.0.1",
+                DatabaseName = database,
+                UserName = Login,
+                Password = Password,
+                IntegratedSecurity = false,
+                CreateDatabase = createDatabase,
+            };
+        }
+
+        /// <summary>Runs with a plain, uncompressed script in place of the package, then puts the package back.</summary>
+        public static void WithScript(string script, Action run)
+        {
+            Options.UseCompression = false;
+            File.WriteAllText(InstalledScript, script);
+            try
+            {
+                run();
+            }
+            finally
+            {
+                Options.UseCompression = true;
+                File.Copy(Package, InstalledScript, true);
+            }
+        }
+
         /// <summary>Runs a query on the stand-in with the SQL login and returns its first value.</summary>
         public object Scalar(string database, string sql)
         {

@@ -2,6 +2,7 @@ using System;
 using System.Data.SqlClient;
 using System.IO;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using Xunit;
 
@@ -23,20 +24,6 @@ namespace SelsaRen.Package.Tests
         {
             // Options builds its DatabaseInfo once and keeps it: the next test starts from the defaults.
             Private.SetStatic(typeof(Options), "databaseInfo", null);
-        }
-
-        /// <summary>What Main's Run button hands the executor for SQL Server Authentication.</summary>
-        private static ScriptExecutor Executor(string database, bool createDatabase)
-        {
-            return new ScriptExecutor
-            {
-                ServerName = "127.0.0.1",
-                DatabaseName = database,
-                UserName = ServerFixture.Login,
-                Password = ServerFixture.Password,
-                IntegratedSecurity = false,
-                CreateDatabase = createDatabase,
-            };
         }
 
         private static bool Run(ScriptExecutor executor, out string message)
@@ -61,7 +48,7 @@ namespace SelsaRen.Package.Tests
         {
             string name = ServerFixture.NewDatabaseName();
 
-            Assert.True(Run(Executor(name, true), out string message), message);
+            Assert.True(Run(ServerFixture.Executor(name, true), out string message), message);
 
             Assert.Equal("Package executed successfully.", message);
             AssertPackageIsIn(name);
@@ -71,7 +58,7 @@ namespace SelsaRen.Package.Tests
         public void RunWithWindowsAuthenticationCreatesTheDatabase()
         {
             string name = ServerFixture.NewDatabaseName();
-            ScriptExecutor executor = Executor(name, true);
+            ScriptExecutor executor = ServerFixture.Executor(name, true);
             executor.IntegratedSecurity = true;
 
             Assert.True(Run(executor, out string message), message);
@@ -85,7 +72,7 @@ namespace SelsaRen.Package.Tests
             string name = ServerFixture.NewDatabaseName();
             string dataDirectory = Directory.CreateDirectory(Path.Combine(server.DataFolder, name + "-data")).FullName;
             string logDirectory = Directory.CreateDirectory(Path.Combine(server.DataFolder, name + "-log")).FullName;
-            ScriptExecutor executor = Executor(name, true);
+            ScriptExecutor executor = ServerFixture.Executor(name, true);
             using (var packageOptions = new PackageOptions(executor.DatabaseInfo))
             {
                 Private.ShowAndDo(packageOptions, delegate
@@ -118,7 +105,7 @@ namespace SelsaRen.Package.Tests
                 new object[] { "127.0.0.1", false, ServerFixture.Login, ServerFixture.Password });
             Assert.Contains(name, databases);
 
-            Assert.True(Run(Executor(name, false), out string message), message);
+            Assert.True(Run(ServerFixture.Executor(name, false), out string message), message);
             AssertPackageIsIn(name);
         }
 
@@ -138,7 +125,7 @@ namespace SelsaRen.Package.Tests
         public void AbortStopsAtTheFirstSqlError()
         {
             string name = server.DatabaseWithOwners();
-            ScriptExecutor executor = Executor(name, false);
+            ScriptExecutor executor = ServerFixture.Executor(name, false);
             executor.DatabaseInfo.TransactionMode = ErrorHandling.Abort;
 
             Assert.False(Run(executor, out string message));
@@ -152,7 +139,7 @@ namespace SelsaRen.Package.Tests
         public void IgnoreRunsTheRestAndEndsWithErrors()
         {
             string name = server.DatabaseWithOwners();
-            ScriptExecutor executor = Executor(name, false);
+            ScriptExecutor executor = ServerFixture.Executor(name, false);
             executor.DatabaseInfo.TransactionMode = ErrorHandling.Ignore;
 
             Assert.False(Run(executor, out string message));
@@ -162,15 +149,49 @@ namespace SelsaRen.Package.Tests
         }
 
         [Fact]
+        public void CancelStopsTheRunAtTheNextGo()
+        {
+            string name = ServerFixture.NewDatabaseName();
+            var script = new StringBuilder("CREATE TABLE [Log] ([ID] INT)\nGO\n");
+            for (int i = 0; i < 1000; i++)
+                script.AppendFormat("INSERT INTO [Log] ([ID]) VALUES ({0})\nGO\n", i);
+            ScriptExecutor executor = ServerFixture.Executor(name, true);
+            bool result = true;
+            string message = null;
+            using (var progressDialog = new ProgressDialog())
+            {
+                bool clicked = false;
+                executor.Status += delegate
+                {
+                    // The user clicks Cancel while the dialog shows the run under way.
+                    if (!clicked && progressDialog.Visible)
+                    {
+                        clicked = true;
+                        progressDialog.BeginInvoke(new MethodInvoker(Private.Get<Button>(progressDialog, "btnCancel").PerformClick));
+                    }
+                };
+                ServerFixture.WithScript(script.ToString(), delegate
+                {
+                    result = progressDialog.Run(executor);
+                    message = progressDialog.OutputMessage;
+                });
+            }
+
+            Assert.False(result);
+            Assert.Equal("Execution cancelled", message);
+            Assert.True(Convert.ToInt32(server.Scalar(name, "SELECT COUNT(*) FROM [Log]")) < 1000);
+        }
+
+        [Fact]
         public void FailedLoginsAreReported()
         {
-            ScriptExecutor wrongPassword = Executor(ServerFixture.NewDatabaseName(), true);
+            ScriptExecutor wrongPassword = ServerFixture.Executor(ServerFixture.NewDatabaseName(), true);
             wrongPassword.Password = "wrong";
             Assert.False(Run(wrongPassword, out string message));
             Assert.StartsWith("Login failed for user 'sa'.", message);
 
             string missing = ServerFixture.NewDatabaseName();
-            Assert.False(Run(Executor(missing, false), out message));
+            Assert.False(Run(ServerFixture.Executor(missing, false), out message));
             Assert.StartsWith(string.Format("Cannot open database \"{0}\" requested by the login. The login failed.", missing), message);
         }
 
@@ -178,9 +199,9 @@ namespace SelsaRen.Package.Tests
         public void CreatingADatabaseThatExistsFails()
         {
             string name = ServerFixture.NewDatabaseName();
-            Assert.True(Run(Executor(name, true), out string message), message);
+            Assert.True(Run(ServerFixture.Executor(name, true), out string message), message);
 
-            Assert.False(Run(Executor(name, true), out message));
+            Assert.False(Run(ServerFixture.Executor(name, true), out message));
 
             Assert.StartsWith(string.Format("Database '{0}' already exists. Choose a different database name.", name), message);
         }
