@@ -144,6 +144,7 @@ namespace SelsaRen.Package.Tests
             server.Kill();
             server.WaitForExit();
             File.Delete(InstalledScript);
+            Directory.Delete(DataFolder, true);
         }
 
         private static string FindRoot()
