@@ -25,11 +25,13 @@ sealed class Catalog
     public const int CompatibilityLevel = 110;
 
     private readonly string folder;
+    private readonly string masterFile;
 
     public Catalog(string folder)
     {
         this.folder = folder;
-        using (SqliteConnection master = Connect(Path.Combine(folder, "master.mdf")))
+        masterFile = Path.Combine(folder, "master.mdf");
+        using (SqliteConnection master = ConnectMaster())
         {
             Execute(master, @"CREATE TABLE IF NOT EXISTS databases (
                 name TEXT NOT NULL PRIMARY KEY COLLATE NOCASE,
@@ -39,7 +41,7 @@ sealed class Catalog
                 collation_name TEXT NOT NULL,
                 recovery_model_desc TEXT NOT NULL)");
             Execute(master, "INSERT OR IGNORE INTO databases VALUES ($name, $filename, '', NULL, $collation, 'SIMPLE')",
-                ("$name", Master), ("$filename", Path.Combine(folder, "master.mdf")), ("$collation", DefaultCollation));
+                ("$name", Master), ("$filename", masterFile), ("$collation", DefaultCollation));
         }
     }
 
@@ -114,7 +116,7 @@ sealed class Catalog
 
     private SqliteConnection ConnectMaster()
     {
-        return Connect(Path.Combine(folder, "master.mdf"));
+        return Connect(masterFile);
     }
 
     private static SqliteConnection Connect(string fileName)

@@ -15,7 +15,6 @@ sealed class Session
     private readonly string login;
     private readonly string password;
     private TdsStream tds;
-    private string databaseName;
     private SqliteConnection database;
 
     public Session(TcpClient client, Catalog catalog, string login, string password)
@@ -86,7 +85,7 @@ sealed class Session
         var found = catalog.Find(name);
         if (found == null)
             return Fail(4060, 11, string.Format("Cannot open database \"{0}\" requested by the login. The login failed.", name));
-        databaseName = found.Value.Name;
+        string databaseName = found.Value.Name;
         database = catalog.Open(found.Value.FileName);
 
         var reply = new TokenWriter();
