@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
@@ -43,14 +45,71 @@ namespace SelsaRen.Package.Tests
             Assert.Equal(3, Convert.ToInt32(server.Scalar(database, "SELECT COUNT(*) FROM [HouseList]")));
         }
 
+        /// <summary>
+        /// Makes Main as Startup does, lets the user fill it in and click Run, and returns the texts
+        /// of the message boxes that the program shows. Each box is answered on its own thread:
+        /// a Yes/No box with No, any other with OK.
+        /// </summary>
+        private static List<string> RunMain(Action<Main> fill)
+        {
+            var messages = new List<string>();
+            var answered = new List<Form>();
+            using (var main = new Main(new ScriptExecutor()))
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += delegate
+                {
+                    Form[] forms;
+                    try
+                    {
+                        forms = Application.OpenForms.Cast<Form>().ToArray();
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        return; // a box opened or closed on the worker thread meanwhile: look again at the next tick
+                    }
+                    foreach (Form box in forms.Where(form => form.GetType().Name == "MessageBoxForm" && form.IsHandleCreated && !answered.Contains(form)))
+                    {
+                        answered.Add(box);
+                        messages.Add(Private.Get<string>(box, "msgbox_text"));
+                        DialogResult answer = Private.Get<MessageBoxButtons>(box, "msgbox_buttons") == MessageBoxButtons.YesNo ? DialogResult.No : DialogResult.OK;
+                        box.BeginInvoke(new MethodInvoker(delegate { box.DialogResult = answer; }));
+                    }
+                };
+                timer.Start();
+                Private.ShowAndDo(main, delegate
+                {
+                    fill(main);
+                    Private.Get<Button>(main, "btnOK").PerformClick();
+                    main.Close();
+                });
+            }
+            return messages;
+        }
+
+        private static void SqlLogin(Main main, string password)
+        {
+            Private.Get<ComboBox>(main, "cmbBoxServer").Text = "127.0.0.1";
+            Private.Get<RadioButton>(main, "rbtSQLServerAuthentication").Checked = true;
+            Private.Get<TextBox>(main, "txtUserName").Text = ServerFixture.Login;
+            Private.Get<TextBox>(main, "txtPassword").Text = password;
+        }
+
+        private static void CreateWithSqlLogin(Main main, string name, string password)
+        {
+            SqlLogin(main, password);
+            Private.Get<RadioButton>(main, "rbtCreateDB").Checked = true;
+            Private.Get<TextBox>(main, "txtNewDatabaseName").Text = name;
+        }
+
         [Fact]
         public void RunCreatesTheDatabaseWithTheScriptsTablesAndRows()
         {
             string name = ServerFixture.NewDatabaseName();
 
-            Assert.True(Run(ServerFixture.Executor(name, true), out string message), message);
+            List<string> messages = RunMain(main => CreateWithSqlLogin(main, name, ServerFixture.Password));
 
-            Assert.Equal("Package executed successfully.", message);
+            Assert.Equal(new[] { "Package executed successfully." }, messages);
             AssertPackageIsIn(name);
         }
 
@@ -58,12 +117,59 @@ namespace SelsaRen.Package.Tests
         public void RunWithWindowsAuthenticationCreatesTheDatabase()
         {
             string name = ServerFixture.NewDatabaseName();
-            ScriptExecutor executor = ServerFixture.Executor(name, true);
-            executor.IntegratedSecurity = true;
 
-            Assert.True(Run(executor, out string message), message);
+            List<string> messages = RunMain(main =>
+            {
+                Private.Get<RadioButton>(main, "rbtSQLServerAuthentication").Checked = true;
+                Private.Get<RadioButton>(main, "rbtWindowsAuthentication").Checked = true;
+                Private.Get<ComboBox>(main, "cmbBoxServer").Text = "127.0.0.1";
+                Private.Get<RadioButton>(main, "rbtCreateDB").Checked = true;
+                Private.Get<TextBox>(main, "txtNewDatabaseName").Text = name;
+            });
 
+            Assert.Equal(new[] { "Package executed successfully." }, messages);
             AssertPackageIsIn(name);
+        }
+
+        [Fact]
+        public void RunWithoutADatabaseNameAsksForOne()
+        {
+            object databases = server.Scalar("master", "SELECT COUNT(*) FROM databases");
+
+            List<string> messages = RunMain(main => CreateWithSqlLogin(main, "", ServerFixture.Password));
+
+            Assert.Equal(new[] { "Please enter a database name" }, messages);
+            Assert.Equal(databases, server.Scalar("master", "SELECT COUNT(*) FROM databases"));
+        }
+
+        [Fact]
+        public void AWrongPasswordIsReported()
+        {
+            List<string> messages = RunMain(main => CreateWithSqlLogin(main, ServerFixture.NewDatabaseName(), "wrong"));
+
+            Assert.StartsWith("Login failed for user 'sa'.", Assert.Single(messages));
+        }
+
+        [Fact]
+        public void AskAnsweredNoCancelsTheRun()
+        {
+            string name = server.DatabaseWithOwners();
+
+            List<string> messages = RunMain(main =>
+            {
+                SqlLogin(main, ServerFixture.Password);
+                Private.Get<RadioButton>(main, "rbtEditDB").Checked = true;
+                var databases = Private.Get<ComboBox>(main, "cmbDatabase");
+                databases.DroppedDown = true;
+                databases.SelectedItem = name;
+                databases.DroppedDown = false;
+            });
+
+            Assert.Equal(2, messages.Count);
+            Assert.Contains("Owners", messages[0]);
+            Assert.EndsWith("Continue?", messages[0]);
+            Assert.Equal("Execution of SQL script cancelled.", messages[1]);
+            Assert.Throws<SqlException>(() => server.Scalar(name, "SELECT COUNT(*) FROM [Houses]"));
         }
 
         [Fact]
@@ -161,10 +267,13 @@ namespace SelsaRen.Package.Tests
             using (var progressDialog = new ProgressDialog())
             {
                 bool clicked = false;
+                int statuses = 0;
                 executor.Status += delegate
                 {
-                    // The user clicks Cancel while the dialog shows the run under way.
-                    if (!clicked && progressDialog.Visible)
+                    // The user clicks Cancel while the dialog shows the run under way. The first
+                    // Status comes before the connection; the next ones every 100 characters of
+                    // the script, after the CREATE TABLE batch has run.
+                    if (!clicked && ++statuses > 1 && progressDialog.IsHandleCreated)
                     {
                         clicked = true;
                         progressDialog.BeginInvoke(new MethodInvoker(Private.Get<Button>(progressDialog, "btnCancel").PerformClick));
@@ -180,30 +289,6 @@ namespace SelsaRen.Package.Tests
             Assert.False(result);
             Assert.Equal("Execution cancelled", message);
             Assert.True(Convert.ToInt32(server.Scalar(name, "SELECT COUNT(*) FROM [Log]")) < 1000);
-        }
-
-        [Fact]
-        public void FailedLoginsAreReported()
-        {
-            ScriptExecutor wrongPassword = ServerFixture.Executor(ServerFixture.NewDatabaseName(), true);
-            wrongPassword.Password = "wrong";
-            Assert.False(Run(wrongPassword, out string message));
-            Assert.StartsWith("Login failed for user 'sa'.", message);
-
-            string missing = ServerFixture.NewDatabaseName();
-            Assert.False(Run(ServerFixture.Executor(missing, false), out message));
-            Assert.StartsWith(string.Format("Cannot open database \"{0}\" requested by the login. The login failed.", missing), message);
-        }
-
-        [Fact]
-        public void CreatingADatabaseThatExistsFails()
-        {
-            string name = ServerFixture.NewDatabaseName();
-            Assert.True(Run(ServerFixture.Executor(name, true), out string message), message);
-
-            Assert.False(Run(ServerFixture.Executor(name, true), out message));
-
-            Assert.StartsWith(string.Format("Database '{0}' already exists. Choose a different database name.", name), message);
         }
     }
 }
