@@ -8,7 +8,7 @@ namespace SqlServerStandIn;
 
 sealed class Batch
 {
-    private const string Name = @"\[(?:[^\]]|\]\])*\]|\w+";
+    private const string Name = @"\[(?:[^\]]|\]\])*\]";
     private const string FileOptions = @"(?:'(?:[^']|'')*'|\[(?:[^\]]|\]\])*\]|[^'\[)])*";
 
     private static readonly Regex createDatabase = new Regex(
@@ -26,8 +26,6 @@ sealed class Batch
         RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
     private static readonly Regex databaseList = new Regex(@"\bmaster\.dbo\.sysdatabases\b", RegexOptions.IgnoreCase);
-
-    private static readonly string[] recoveryModels = { "FULL", "SIMPLE", "BULK_LOGGED" };
 
     private readonly Catalog catalog;
     private readonly SqliteConnection database;
@@ -65,10 +63,7 @@ sealed class Batch
             }
             else if ((match = alterDatabase.Match(sql)).Success)
             {
-                string model = match.Groups["model"].Value.ToUpperInvariant();
-                if (Array.IndexOf(recoveryModels, model) < 0)
-                    throw new SqlError(102, 15, string.Format("Incorrect syntax near '{0}'.", match.Groups["model"].Value));
-                catalog.SetRecoveryModel(Unquote(match.Groups["name"].Value), model);
+                catalog.SetRecoveryModel(Unquote(match.Groups["name"].Value), match.Groups["model"].Value.ToUpperInvariant());
                 reply.Done(TokenWriter.DoneFinal, 0);
             }
             else if (databaseList.IsMatch(sql))
@@ -142,10 +137,10 @@ sealed class Batch
         }
     }
 
-    /// <summary>SQLite types values, not columns: a column takes the widest type among its values.</summary>
+    /// <summary>SQLite types values, not columns: a column whose values are all integers is an integer column.</summary>
     private static Column.Kind KindOf(List<object[]> rows, int column)
     {
-        bool any = false, allIntegers = true, allNumbers = true, allBinary = true;
+        bool any = false, allIntegers = true;
         foreach (object[] row in rows)
         {
             object value = row[column];
@@ -153,16 +148,8 @@ sealed class Batch
                 continue;
             any = true;
             allIntegers &= value is long;
-            allNumbers &= value is long || value is double;
-            allBinary &= value is byte[];
         }
-        if (!any)
-            return Column.Kind.Text;
-        if (allIntegers)
-            return Column.Kind.Integer;
-        if (allNumbers)
-            return Column.Kind.Real;
-        return allBinary ? Column.Kind.Binary : Column.Kind.Text;
+        return any && allIntegers ? Column.Kind.Integer : Column.Kind.Text;
     }
 
     /// <summary>[a]]b] is the name a]b, and 'it''s' the text it's.</summary>

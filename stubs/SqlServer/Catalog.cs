@@ -94,10 +94,7 @@ sealed class Catalog
     public void SetRecoveryModel(string name, string model)
     {
         using (SqliteConnection master = ConnectMaster())
-        {
-            if (Execute(master, "UPDATE databases SET recovery_model_desc = $model WHERE name = $name", ("$model", model), ("$name", name)) == 0)
-                throw new SqlError(5011, 14, string.Format("User does not have permission to alter database '{0}', the database does not exist, or the database is not in a state that allows access checks.", name));
-        }
+            Execute(master, "UPDATE databases SET recovery_model_desc = $model WHERE name = $name", ("$model", model), ("$name", name));
     }
 
     /// <summary>The names of the databases, ordered by name.</summary>

@@ -85,7 +85,7 @@ sealed class TdsStream
 /// <summary>A column of a result set, with the TDS type that carries its values.</summary>
 sealed class Column
 {
-    public enum Kind { Integer, Real, Text, Binary }
+    public enum Kind { Integer, Text }
 
     public string Name;
     public Kind Type;
@@ -175,14 +175,6 @@ sealed class TokenWriter
                     Byte(0x26); // INTN
                     Byte(8);
                     break;
-                case Column.Kind.Real:
-                    Byte(0x6D); // FLTN
-                    Byte(8);
-                    break;
-                case Column.Kind.Binary:
-                    Byte(0xA5); // BIGVARBINARY
-                    UShort(8000);
-                    break;
                 default:
                     Byte(0xE7); // NVARCHAR
                     UShort(8000);
@@ -202,16 +194,13 @@ sealed class TokenWriter
             switch (columns[i].Type)
             {
                 case Column.Kind.Integer:
-                case Column.Kind.Real:
                     if (value == null)
                     {
                         Byte(0);
                         break;
                     }
                     Byte(8);
-                    Bytes(columns[i].Type == Column.Kind.Integer
-                        ? BitConverter.GetBytes(Convert.ToInt64(value))
-                        : BitConverter.GetBytes(Convert.ToDouble(value)));
+                    Bytes(BitConverter.GetBytes(Convert.ToInt64(value)));
                     break;
                 default:
                     if (value == null)
@@ -219,7 +208,7 @@ sealed class TokenWriter
                         UShort(0xFFFF);
                         break;
                     }
-                    byte[] data = value as byte[] ?? Encoding.Unicode.GetBytes(Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+                    byte[] data = Encoding.Unicode.GetBytes(Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
                     UShort((ushort)data.Length);
                     Bytes(data);
                     break;
