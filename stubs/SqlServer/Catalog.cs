@@ -133,9 +133,9 @@ sealed class Catalog
         return command;
     }
 
-    private static int Execute(SqliteConnection connection, string sql, params (string Name, object Value)[] parameters)
+    private static void Execute(SqliteConnection connection, string sql, params (string Name, object Value)[] parameters)
     {
         using (SqliteCommand command = Command(connection, sql, parameters))
-            return command.ExecuteNonQuery();
+            command.ExecuteNonQuery();
     }
 }
