@@ -174,10 +174,9 @@ namespace SelsaRen.Package
 
         private void Error(object sender, ProgressEventArgs e)
         {
-            // Error text that arrives before the dialog loads is dropped.
-            if (isDialogLoaded) {
-                outputMessage = e.Message;
-            }
+            // Error text is kept even before the dialog loads: a run that ends first still closes
+            // the dialog with Abort.
+            outputMessage = e.Message;
         }
 
         /// <summary>

@@ -28,10 +28,11 @@ namespace SelsaRen.Package.Tests
             Private.SetStatic(typeof(Options), "databaseInfo", null);
         }
 
-        private static bool Run(ScriptExecutor executor, out string message)
+        private static bool Run(ScriptExecutor executor, out string message, Action<ProgressDialog> prepare = null)
         {
             using (var progressDialog = new ProgressDialog())
             {
+                prepare?.Invoke(progressDialog);
                 bool result = progressDialog.Run(executor);
                 message = progressDialog.OutputMessage;
                 return result;
@@ -252,6 +253,22 @@ namespace SelsaRen.Package.Tests
 
             Assert.Equal("Execute SQL script complete with errors", message);
             AssertPackageIsIn(name);
+        }
+
+        [Fact]
+        public void IgnoreEndsWithErrorsEvenWhenTheRunEndsBeforeTheDialogLoads()
+        {
+            string name = server.DatabaseWithOwners();
+            ScriptExecutor executor = ServerFixture.Executor(name, false);
+            executor.DatabaseInfo.TransactionMode = ErrorHandling.Ignore;
+
+            // The dialog's handle comes before its Load: hold it there until the run has ended.
+            Assert.False(Run(executor, out string message, progressDialog => progressDialog.HandleCreated += delegate
+            {
+                Private.Get<System.Threading.ManualResetEvent>(progressDialog, "finishedEvent").WaitOne();
+            }));
+
+            Assert.Equal("Execute SQL script complete with errors", message);
         }
 
         [Fact]
