@@ -1,10 +1,16 @@
+using System;
 using System.Windows.Forms;
 using Xunit;
 
 namespace SelsaRen.Package.Tests
 {
-    public class AboutTests
+    public class AboutTests : IDisposable
     {
+        public void Dispose()
+        {
+            Private.RunFinalizers();
+        }
+
         [Fact]
         public void AboutShowsTheOptionsTexts()
         {

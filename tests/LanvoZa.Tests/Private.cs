@@ -25,7 +25,20 @@ namespace SelsaRen.Package.Tests
         public static DialogResult ShowAndDo(Form form, Action action)
         {
             form.Shown += delegate { form.BeginInvoke(action); };
-            return form.ShowDialog();
+            DialogResult result = form.ShowDialog();
+            RunFinalizers();
+            return result;
+        }
+
+        /// <summary>
+        /// Runs the pending finalizers now, while no form is in use. The forms' fonts are not
+        /// disposed with them; freed by the finalizer thread while a test uses GDI+, they crash
+        /// libgdiplus and fontconfig now and then.
+        /// </summary>
+        public static void RunFinalizers()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
     }
 }

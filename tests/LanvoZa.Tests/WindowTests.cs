@@ -26,6 +26,7 @@ namespace SelsaRen.Package.Tests
         {
             // Options builds its DatabaseInfo once and keeps it: the next test starts from the defaults.
             Private.SetStatic(typeof(Options), "databaseInfo", null);
+            Private.RunFinalizers();
         }
 
         private static bool Run(ScriptExecutor executor, out string message, Action<ProgressDialog> prepare = null)
