@@ -262,6 +262,7 @@ namespace SelsaRen.Package
             isDialogLoaded = false;
             // Reset before starting, so a dialog instance can be run again.
             isFinished = false;
+            outputMessage = string.Empty;
 
             // Initialize controls
             btnCancel.Enabled = true;
@@ -300,6 +301,15 @@ namespace SelsaRen.Package
                 {
                     outputMessage = "Package executed successfully.";
                 }
+            }
+            // Execution ended before the dialog could be shown: its error text decides.
+            else if (outputMessage != string.Empty)
+            {
+                auccesfullyFinish = false;
+            }
+            else
+            {
+                outputMessage = "Package executed successfully.";
             }
             
             // Unsubscribe from events

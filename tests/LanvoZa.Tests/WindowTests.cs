@@ -273,6 +273,21 @@ namespace SelsaRen.Package.Tests
         }
 
         [Fact]
+        public void TheSameDialogRunsASecondTime()
+        {
+            string name = ServerFixture.NewDatabaseName();
+            using (var progressDialog = new ProgressDialog())
+            {
+                Assert.True(progressDialog.Run(ServerFixture.Executor(name, true)), progressDialog.OutputMessage);
+                // The first run's "Package executed successfully." must not read as an error now.
+                bool again = false;
+                ServerFixture.WithScript("SELECT 1\nGO\n", delegate { again = progressDialog.Run(ServerFixture.Executor(name, false)); });
+                Assert.True(again, progressDialog.OutputMessage);
+                Assert.Equal("Package executed successfully.", progressDialog.OutputMessage);
+            }
+        }
+
+        [Fact]
         public void CancelStopsTheRunAtTheNextGo()
         {
             string name = ServerFixture.NewDatabaseName();
