@@ -1102,11 +1102,14 @@ namespace SelsaRen.Package
 				{
 					string origSize = txtDatabaseSize.Text.Trim();
 					StringBuilder sb = new StringBuilder();
-					// Keeps only the characters '0' to '9' ('/' and ':' bound them in ASCII), so
-					// "1,5 GB" typed in the box becomes "15".
+					// Keeps only the characters '0' to '9' ('/' and ':' bound them in ASCII) before
+					// a decimal comma or point, so "1,5 GB" typed in the box becomes "1": a size
+					// is a whole number.
 					foreach (char c in origSize)
 						if (c > '/' && c < ':')
 							sb.Append(c);
+						else if (c == ',' || c == '.')
+							break;
 
 					// Stored as "<digits> <unit>", the same form the constructor splits on a
 					// single space, e.g. "250 MB".

@@ -42,7 +42,7 @@ namespace SelsaRen.Package.Tests
 
             Assert.Equal(DialogResult.OK, Edit(databaseInfo, "btnOK", "1,5"));
 
-            Assert.Equal("15 GB", databaseInfo.Size);
+            Assert.Equal("1 GB", databaseInfo.Size);
             Assert.Equal("/srv/data", databaseInfo.Location);
             Assert.Equal("/srv/log", databaseInfo.LogLocation);
             Assert.Equal(string.Empty, databaseInfo.Collate);
