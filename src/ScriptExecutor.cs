@@ -460,9 +460,9 @@ namespace SelsaRen.Package
 					do
 					{
 						// Repeats until the answer is y or n, compared case-insensitively; any
-						// other input asks again.
+						// other input asks again, and the end of the input answers n.
 						key = OutputHelper.ReadLineFromConsole();
-						if(string.Compare(key, "n", true) == 0)
+						if(key == null || string.Compare(key, "n", true) == 0)
 							return false;
 					}
 					while (string.Compare(key, "y", true) != 0);

@@ -34,8 +34,9 @@ namespace SelsaRen.Package.Tests
             {
                 launcher.StandardInput.Write(input);
                 launcher.StandardInput.Close();
+                // A program that does not end fails the test instead of holding up the run.
+                Assert.True(launcher.WaitForExit(60000), "The launcher did not end.");
                 output = launcher.StandardOutput.ReadToEnd();
-                launcher.WaitForExit();
                 return launcher.ExitCode;
             }
         }
@@ -72,6 +73,7 @@ namespace SelsaRen.Package.Tests
         [InlineData("ignore", "", "Ignored.", true)]
         [InlineData("ask", "y\n", "Continue? (y - yes, n - no)", true)]
         [InlineData("ask", "n\n", "Error: Execution of SQL script cancelled.", false)]
+        [InlineData("ask", "", "Error: Execution of SQL script cancelled.", false)]
         public void SqlErrorsFollowTheErrorHandlingSwitch(string handling, string input, string expected, bool wentOn)
         {
             string name = server.DatabaseWithOwners();
