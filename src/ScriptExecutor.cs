@@ -397,7 +397,7 @@ namespace SelsaRen.Package
 
 		/// <summary>
 		/// Runs and clears the collected batch. Returns false only when the user chose to stop;
-		/// errors is set when a SQL error was let through. Non-SQL exceptions are swallowed.
+		/// errors is set when a SQL error was let through. Non-SQL exceptions end the run.
 		/// </summary>
 		private bool ExecuteStatement(ref bool errors, StringBuilder statementBuilder)
 		{
@@ -430,6 +430,7 @@ namespace SelsaRen.Package
 			}
             catch (Exception)
             {
+                throw;
             }
 
 		    //Open main cycle
