@@ -340,7 +340,8 @@ namespace SelsaRen.Package
 
 		/// <summary>
 		/// Takes what follows the first ':' and strips one matching pair of double or single
-		/// quotes, so /d:"My Db" yields My Db. An opening quote without a closing one is rejected.
+		/// quotes, so /d:"My Db" yields My Db. An opening quote without a closing one, or a valued
+		/// switch without a ':' and a value after it, is rejected.
 		/// </summary>
 		static private string ParseValue(string text, Switch sw)
 		{
@@ -350,6 +351,8 @@ namespace SelsaRen.Package
 			{
 				Regex aRegex = new Regex(@":(?<tag>.+){1}", RegexOptions.IgnoreCase);
 				Match aMatch = aRegex.Match(text);
+				if(sw.NeedArg && !aMatch.Success)
+					throw new ApplicationException();
 
 				result = aMatch.Groups["tag"].Value;
 			
