@@ -101,6 +101,8 @@ namespace SelsaRen.Package
 					// InstalledInstances lists the instances installed on this machine. A missing
 					// key or value adds no entries.
 					string[] instances = key == null ? null : (string[])key.GetValue("InstalledInstances");
+					if (key != null)
+						key.Close();
 
 					if (instances != null && instances.Length > 0)
 					{
