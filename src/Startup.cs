@@ -36,7 +36,7 @@ namespace SelsaRen.Package
 
 			private string additionalName;
 
-			private bool isFinding;
+			private bool isFound;
 			private bool needArg;
 			private bool isEnum;
 
@@ -69,10 +69,10 @@ namespace SelsaRen.Package
 				set{additionalName = value;}
 			}
 
-			public bool IsFinding
+			public bool IsFound
 			{
-				get{return isFinding;}
-				set{isFinding = value;}
+				get{return isFound;}
+				set{isFound = value;}
 			}
 
 			public bool NeedArg
@@ -107,7 +107,7 @@ namespace SelsaRen.Package
 		static Switch swPassword;		
 		static Switch swCreate;
 
-		static Switch swIgnore;
+		static Switch swErrorHandling;
 		static ErrorHandling errorHandling;
 		#endregion
 
@@ -156,9 +156,9 @@ namespace SelsaRen.Package
 									return 1;
 								}
 							}
-							catch(Exception at)
+							catch(Exception ex)
 							{
-								OutputHelper.ShowInfo(at.Message);
+								OutputHelper.ShowInfo(ex.Message);
 								return 1;
 							}
 						}
@@ -167,7 +167,7 @@ namespace SelsaRen.Package
 					
 					
 						// Show help
-						if(swHelp.IsFinding)						
+						if(swHelp.IsFound)						
 						{
 							OutputHelper.ShowInfo(OutputHelper.CLIHelp());
 							return 1;
@@ -178,11 +178,11 @@ namespace SelsaRen.Package
 					
 					
 						// Without /s the local default server is used.
-						se.ServerName = swServer.IsFinding ? swServer.Val : "(local)";
+						se.ServerName = swServer.IsFound ? swServer.Val : "(local)";
 						se.DatabaseName = swDatabase.Val;
 
 						// /u switches to SQL login; without /p the password is null.
-						if(swUser.IsFinding)
+						if(swUser.IsFound)
 						{							
 							se.UserName = swUser.Val;
 							se.Password = swPassword.Val;
@@ -193,7 +193,7 @@ namespace SelsaRen.Package
 							se.IntegratedSecurity = true;
 						}
 
-						se.CreateDatabase = swCreate.IsFinding;
+						se.CreateDatabase = swCreate.IsFound;
 						se.ErrorHandlingCLI = errorHandling;					
 					
 						se.Execute();
@@ -212,9 +212,9 @@ namespace SelsaRen.Package
 
 				}
 			}
-			catch(Exception innerException)
+			catch(Exception ex)
 			{
-				OutputHelper.ShowException(innerException);
+				OutputHelper.ShowException(ex);
 				return 1;
 			}
 			finally
@@ -250,22 +250,22 @@ namespace SelsaRen.Package
 			swCreate = new Switch("c", "createdatabase", false);
 			switches.Add(swCreate);
 
-			swIgnore = new Switch("e", "error_handling", true);
-			swIgnore.IsEnum = true;
-			switches.Add(swIgnore);
+			swErrorHandling = new Switch("e", "error_handling", true);
+			swErrorHandling.IsEnum = true;
+			switches.Add(swErrorHandling);
 		}
 
 		static private bool CheckSwitches()
 		{
 			bool _checked = true;
 
-			if(!swDatabase.IsFinding)
+			if(!swDatabase.IsFound)
 			{
 				OutputHelper.ShowInfo("Database is not specified.");
 				_checked = false;
 			}
 
-			if(swPassword.IsFinding && !swUser.IsFinding)
+			if(swPassword.IsFound && !swUser.IsFound)
 			{
 				OutputHelper.ShowInfo("Switch '/p [/password]' use with switch '/u' only");
 				_checked = false;
@@ -278,12 +278,12 @@ namespace SelsaRen.Package
 		{
 			// Matches "/name" or "/?" followed by the rest of the argument, e.g. "/d:Sales" gives
 			// tag d and rest ":Sales".
-			Regex regex = new Regex(@"/(?<tag>([\w]{1,}|[\?]{1}))(?<tag1>.+){0,1}", RegexOptions.IgnoreCase);
+			Regex regex = new Regex(@"/(?<tag>([\w]{1,}|[\?]{1}))(?<rest>.+){0,1}", RegexOptions.IgnoreCase);
 			Match match = regex.Match(text);
 
 			string tag = match.Groups["tag"].Value;
 
-			string iWillRemoveIt = match.Groups["tag1"].Value;
+			string rest = match.Groups["rest"].Value;
 		
 			foreach(Switch sw in switches)
 			{
@@ -293,7 +293,7 @@ namespace SelsaRen.Package
 				{
 					// Flag switches must stand alone; a valued switch must have something after
 					// its name.
-					if(!sw.NeedArg && iWillRemoveIt.Length > 0)
+					if(!sw.NeedArg && rest.Length > 0)
 					{
 						string message = string.Format(
 							"Incorrect format of /{0} ( /{1} ) switch", 
@@ -301,7 +301,7 @@ namespace SelsaRen.Package
 						throw new ApplicationException(message);
 					}
 					
-					if(sw.NeedArg && (iWillRemoveIt == null || iWillRemoveIt.Length == 0))
+					if(sw.NeedArg && (rest == null || rest.Length == 0))
 					{
 						string message = string.Format(
 							"Argument of /{0}(/{1}) is empty or not recognized.",
@@ -309,8 +309,8 @@ namespace SelsaRen.Package
 						throw new ApplicationException(message);
 					}
 					
-					sw.IsFinding = true;
-					sw.Val = ParseValue(iWillRemoveIt, sw);
+					sw.IsFound = true;
+					sw.Val = ParseValue(rest, sw);
 
 
                     if (sw.IsEnum)
