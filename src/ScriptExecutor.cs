@@ -124,25 +124,25 @@ namespace SelsaRen.Package
 		/// </summary>
 		private string BuildConnectionString(bool includeDatabase)
 		{
-			SqlConnectionStringBuilder connetionString = new SqlConnectionStringBuilder();
+			SqlConnectionStringBuilder connectionString = new SqlConnectionStringBuilder();
 			
-			connetionString.DataSource = serverName;
+			connectionString.DataSource = serverName;
 			
 			if(includeDatabase)
-				connetionString.InitialCatalog = databaseName;
+				connectionString.InitialCatalog = databaseName;
 
 			if(integratedSecurity)
-				connetionString.IntegratedSecurity = true;
+				connectionString.IntegratedSecurity = true;
 			else
 			{
-				connetionString.UserID = userName;
-				connetionString.Password = password;
+				connectionString.UserID = userName;
+				connectionString.Password = password;
 			}
 			
 			// Pooling is off so closing the server-level connection really ends it before the
 			// database-level one opens.
-			connetionString.Pooling = false;
-			return connetionString.ConnectionString;
+			connectionString.Pooling = false;
+			return connectionString.ConnectionString;
 		}
 
 		/// <summary>
@@ -159,7 +159,7 @@ namespace SelsaRen.Package
 					sqlConnection = new SqlConnection(BuildConnectionString(false));
 					sqlConnection.Open();	
 				
-					string databaseDetailes = string.Empty;
+					string databaseDetails = string.Empty;
 				
 					string dataLocation = databaseInfo.Location;
 					string logLocation = databaseInfo.LogLocation;
@@ -186,7 +186,7 @@ namespace SelsaRen.Package
 							dataString = dataString + "NAME= [" + dataDefinition +"], ";
 							dataString = dataString + "SIZE=" + databaseInfo.Size + ", ";
 							dataString = dataString + "FILENAME='" + Path.Combine(dataLocation, dataFilename).Replace("'", "''") + "'";
-							databaseDetailes = databaseDetailes + "\r\n ON (" + dataString + ")";
+							databaseDetails = databaseDetails + "\r\n ON (" + dataString + ")";
 						}
 						
 						if(logLocation.Length !=0 && logLocation != "{Server default}")
@@ -194,7 +194,7 @@ namespace SelsaRen.Package
 							string logString = string.Empty;
 							logString = logString + "NAME= [" + logDefinition + "], ";
 							logString = logString + "FILENAME='" + Path.Combine(logLocation, logFilename).Replace("'", "''") + "'";
-							databaseDetailes = databaseDetailes + "\r\n LOG ON (" + logString + ")";
+							databaseDetails = databaseDetails + "\r\n LOG ON (" + logString + ")";
 						}
 					}
 
@@ -202,13 +202,13 @@ namespace SelsaRen.Package
 					// leaves the server collation.
 					if(collate.Length != 0 && collate != "(Server default)")
 					{
-						databaseDetailes = databaseDetailes + "\r\n COLLATE " + collate;
+						databaseDetails = databaseDetails + "\r\n COLLATE " + collate;
 					}
 				
-					if(databaseDetailes == string.Empty)
+					if(databaseDetails == string.Empty)
 						ExecuteSQLCommand("CREATE DATABASE [" + quotedName + "]");
 					else
-						ExecuteSQLCommand("CREATE DATABASE [" + quotedName + "]" + databaseDetailes);
+						ExecuteSQLCommand("CREATE DATABASE [" + quotedName + "]" + databaseDetails);
 				
 					// An empty recovery mode falls back to SIMPLE, and the ALTER always runs after
 					// CREATE.
@@ -277,7 +277,7 @@ namespace SelsaRen.Package
 			
 			long currentPosition = 0;
 			long onePercentOfLength = 0;
-			long currentPosition2 = 0;
+			long charactersSinceStatus = 0;
 			bool errors = false;
 
 			string scriptPath = Path.Combine(Application.StartupPath, Options.ScriptName);
@@ -295,17 +295,17 @@ namespace SelsaRen.Package
 						StringBuilder lineBuilder = new StringBuilder();
 						StringBuilder statementBuilder = new StringBuilder();
 						string line = string.Empty;
-						bool goFining = false;
+						bool goFound = false;
 
 						while(!reader.EndOfStream)
 						{					
 							char symbol = (char)reader.Read();						
 							
 							//=========================================================STATUS [begin]
-							currentPosition2++;
-							if(currentPosition2 > 99)
+							charactersSinceStatus++;
+							if(charactersSinceStatus > 99)
 							{
-								currentPosition2 = 0;
+								charactersSinceStatus = 0;
 								// Each event adds 1 to the position for about 100 characters, so
 								// with a 10000-byte file (one percent = 100) the value is 100 *
 								// 100 / 100 = 100 after 100 events.
@@ -326,14 +326,14 @@ namespace SelsaRen.Package
 									// GO found
 									if(line.ToUpper().Trim() == "GO")
 									{
-										goFining = true;
+										goFound = true;
 										// The GO line itself is not added to the batch, only a
 										// newline in its place.
 										statementBuilder.Append(symbol);
 									}
 
 									// Writing of readed string to statment's buffer
-									if(goFining == false)
+									if(goFound == false)
 										statementBuilder.Append(line);	
 
 									// Drop string buffer
@@ -342,13 +342,13 @@ namespace SelsaRen.Package
 							}
 
 							// GO found - sql statement must be executed
-							if(goFining == true)
+							if(goFound == true)
 							{
 								// Cancellation is checked only between batches and surfaces as an
 								// exception out of Execute.
 								ExitIfCancel();
 
-								goFining = false;
+								goFound = false;
 							
 								bool result = ExecuteStatement(ref errors, statementBuilder);
 
@@ -384,8 +384,6 @@ namespace SelsaRen.Package
 				}
 
 			}
-				// If SQK file is compressed we should uncompress it in temporary file - 
-				// we must delete it after using.
 			finally
 			{
 				// With compression the script is a temporary unpacked copy and is deleted whether
@@ -410,10 +408,10 @@ namespace SelsaRen.Package
 				if(!string.IsNullOrEmpty(statement))
 					ExecuteSQLCommand(statement); 
 			}						
-			catch(SqlException sa)
+			catch(SqlException ex)
 			{									
 				// Get Error handling process		
-				if(ErrorHandlingProcess(sa) == false)
+				if(ErrorHandlingProcess(ex) == false)
 				{
                     string text = "Execution of SQL script cancelled.";
 
