@@ -88,7 +88,7 @@ namespace SelsaRen.Package
         /// </summary>
         private void FinishedProgress()
         {
-            UpdateProggress(this, new ProgressEventArgs(string.Empty, 100));
+            UpdateProgress(this, new ProgressEventArgs(string.Empty, 100));
 
             btnCancel.Enabled = false;
 
@@ -168,7 +168,7 @@ namespace SelsaRen.Package
             // until the UI has applied the update.
             if (isDialogLoaded)
             {
-                this.Invoke(new ProgressStatusEventHandler(UpdateProggress), new object[] { sender, e});
+                this.Invoke(new ProgressStatusEventHandler(UpdateProgress), new object[] { sender, e});
             }
         }
 
@@ -184,7 +184,7 @@ namespace SelsaRen.Package
         /// </summary>
         /// <param name="sender">Object that fire event</param>
         /// <param name="e">Object with percent done and info about deployed object</param>
-        private void UpdateProggress(object sender, ProgressEventArgs e)
+        private void UpdateProgress(object sender, ProgressEventArgs e)
         {
             // Is control enabled
             if (!Enabled)
@@ -255,7 +255,7 @@ namespace SelsaRen.Package
         /// returns false on error or cancel, and OutputMessage then holds the reason.
         /// </summary>
         public bool Run(ScriptExecutor executor) {
-            bool auccesfullyFinish = true;
+            bool successfullyFinished = true;
             scriptExecutor = executor;
             
             // Initialize vars
@@ -290,11 +290,11 @@ namespace SelsaRen.Package
                 // Abort keeps the error text that was already set by Error or by Finished.
                 if (dr == DialogResult.Abort)
                 {
-                    auccesfullyFinish = false;
+                    successfullyFinished = false;
                 }
                 else if (dr == DialogResult.Cancel)
                 {
-                    auccesfullyFinish = false;
+                    successfullyFinished = false;
                     outputMessage = "Process cancelled by user.";
                 }
                 else
@@ -305,7 +305,7 @@ namespace SelsaRen.Package
             // Execution ended before the dialog could be shown: its error text decides.
             else if (outputMessage != string.Empty)
             {
-                auccesfullyFinish = false;
+                successfullyFinished = false;
             }
             else
             {
@@ -316,7 +316,7 @@ namespace SelsaRen.Package
             scriptExecutor.Status -= new ProgressStatusEventHandler(Update);
             scriptExecutor.Error -= new ProgressStatusEventHandler(Error);
 
-            return auccesfullyFinish;
+            return successfullyFinished;
             
         }
     }
