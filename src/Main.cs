@@ -121,11 +121,11 @@ namespace SelsaRen.Package
 							}
 
 							bool found = false;
-							foreach(string s2 in serverList)
+							foreach(string listed in serverList)
 							{
 								// String.Compare is case-sensitive, so an entry is skipped only
 								// when it matches a broadcast result exactly, including case.
-								if (String.Compare(s2,instanceName) == 0)
+								if (String.Compare(listed,instanceName) == 0)
 								{
 									found = true;
 									break;
@@ -136,9 +136,9 @@ namespace SelsaRen.Package
 						}
 					}
 				}
-				string[] serverres = new string[serverList.Count];
-				serverList.CopyTo(serverres);
-				return serverres;
+				string[] serverNames = new string[serverList.Count];
+				serverList.CopyTo(serverNames);
+				return serverNames;
 			}
 
 			public static string[] GetDatabasesList(string serverName, bool integratedSecurity, 
@@ -232,8 +232,8 @@ namespace SelsaRen.Package
 		private System.Windows.Forms.GroupBox pnlDatabase;
 		private System.Windows.Forms.Button btnOptions;
 		private System.Windows.Forms.GroupBox gbxSplitter;
-		private System.Windows.Forms.Button btnNote;
-		private System.Windows.Forms.GroupBox panel1;
+		private System.Windows.Forms.Button btnAbout;
+		private System.Windows.Forms.GroupBox gbxOperation;
 		private System.Windows.Forms.RadioButton rbtCreateDB;
 		private System.Windows.Forms.RadioButton rbtEditDB;
 		private ScriptExecutor scriptExecutor;
@@ -247,7 +247,7 @@ namespace SelsaRen.Package
 
 			this.scriptExecutor = scriptExecutor;
 			Text = Options.AppName;
-			btnNote.Enabled = btnNote.Visible = About.IsVisible;
+			btnAbout.Enabled = btnAbout.Visible = About.IsVisible;
 
 			// With a default database configured, the dialog starts in create mode with that name
 			// filled in. Otherwise it starts in edit mode.
@@ -317,15 +317,15 @@ namespace SelsaRen.Package
 			this.lblDatabase = new System.Windows.Forms.Label();
 			this.cmbDatabase = new System.Windows.Forms.ComboBox();
 			this.btnOptions = new System.Windows.Forms.Button();
-			this.btnNote = new System.Windows.Forms.Button();
+			this.btnAbout = new System.Windows.Forms.Button();
 			this.gbxSplitter = new System.Windows.Forms.GroupBox();
-			this.panel1 = new System.Windows.Forms.GroupBox();
+			this.gbxOperation = new System.Windows.Forms.GroupBox();
 			this.rbtCreateDB = new System.Windows.Forms.RadioButton();
 			this.rbtEditDB = new System.Windows.Forms.RadioButton();
 			this.gbxSelectDatabase.SuspendLayout();
 			this.pnlAuthentication.SuspendLayout();
 			this.pnlDatabase.SuspendLayout();
-			this.panel1.SuspendLayout();
+			this.gbxOperation.SuspendLayout();
 			this.SuspendLayout();
 			// 
 			// imlMain
@@ -522,16 +522,16 @@ namespace SelsaRen.Package
 			this.btnOptions.Text = "&Options";
 			this.btnOptions.Click += new System.EventHandler(this.buttonOptions_Click);
 			// 
-			// btnNote
+			// btnAbout
 			// 
-			this.btnNote.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
-			this.btnNote.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.btnNote.Location = new System.Drawing.Point(8, 300);
-			this.btnNote.Name = "btnNote";
-			this.btnNote.Size = new System.Drawing.Size(72, 21);
-			this.btnNote.TabIndex = 2;
-			this.btnNote.Text = "&About";
-			this.btnNote.Click += new System.EventHandler(this.buttonMoreInfo_Click);
+			this.btnAbout.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+			this.btnAbout.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.btnAbout.Location = new System.Drawing.Point(8, 300);
+			this.btnAbout.Name = "btnAbout";
+			this.btnAbout.Size = new System.Drawing.Size(72, 21);
+			this.btnAbout.TabIndex = 2;
+			this.btnAbout.Text = "&About";
+			this.btnAbout.Click += new System.EventHandler(this.buttonAbout_Click);
 			// 
 			// gbxSplitter
 			// 
@@ -543,19 +543,19 @@ namespace SelsaRen.Package
 			this.gbxSplitter.TabIndex = 5;
 			this.gbxSplitter.TabStop = false;
 			// 
-			// panel1
+			// gbxOperation
 			// 
-			this.panel1.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+			this.gbxOperation.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
 				| System.Windows.Forms.AnchorStyles.Right)));
-			this.panel1.Controls.Add(this.rbtCreateDB);
-			this.panel1.Controls.Add(this.rbtEditDB);
-			this.panel1.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.panel1.Location = new System.Drawing.Point(8, 4);
-			this.panel1.Name = "panel1";
-			this.panel1.Size = new System.Drawing.Size(336, 60);
-			this.panel1.TabIndex = 6;
-			this.panel1.TabStop = false;
-			this.panel1.Text = "Operation";
+			this.gbxOperation.Controls.Add(this.rbtCreateDB);
+			this.gbxOperation.Controls.Add(this.rbtEditDB);
+			this.gbxOperation.FlatStyle = System.Windows.Forms.FlatStyle.System;
+			this.gbxOperation.Location = new System.Drawing.Point(8, 4);
+			this.gbxOperation.Name = "gbxOperation";
+			this.gbxOperation.Size = new System.Drawing.Size(336, 60);
+			this.gbxOperation.TabIndex = 6;
+			this.gbxOperation.TabStop = false;
+			this.gbxOperation.Text = "Operation";
 			// 
 			// rbtCreateDB
 			// 
@@ -567,7 +567,7 @@ namespace SelsaRen.Package
 			this.rbtCreateDB.TabIndex = 0;
 			this.rbtCreateDB.TabStop = true;
 			this.rbtCreateDB.Text = "Create &New Database";
-			this.rbtCreateDB.CheckedChanged += new System.EventHandler(this.cmbSelect_SelectedIndexChanged);
+			this.rbtCreateDB.CheckedChanged += new System.EventHandler(this.radioButtonOperation_CheckedChanged);
 			// 
 			// rbtEditDB
 			// 
@@ -577,7 +577,7 @@ namespace SelsaRen.Package
 			this.rbtEditDB.Size = new System.Drawing.Size(172, 16);
 			this.rbtEditDB.TabIndex = 1;
 			this.rbtEditDB.Text = "&Edit Existing Database";
-			this.rbtEditDB.CheckedChanged += new System.EventHandler(this.cmbSelect_SelectedIndexChanged);
+			this.rbtEditDB.CheckedChanged += new System.EventHandler(this.radioButtonOperation_CheckedChanged);
 			// 
 			// Main
 			// 
@@ -585,9 +585,9 @@ namespace SelsaRen.Package
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 14);
 			this.CancelButton = this.btnCancel;
 			this.ClientSize = new System.Drawing.Size(350, 328);
-			this.Controls.Add(this.panel1);
+			this.Controls.Add(this.gbxOperation);
 			this.Controls.Add(this.gbxSplitter);
-			this.Controls.Add(this.btnNote);
+			this.Controls.Add(this.btnAbout);
 			this.Controls.Add(this.btnCancel);
 			this.Controls.Add(this.btnOK);
 			this.Controls.Add(this.gbxSelectDatabase);
@@ -604,7 +604,7 @@ namespace SelsaRen.Package
 			this.gbxSelectDatabase.ResumeLayout(false);
 			this.pnlAuthentication.ResumeLayout(false);
 			this.pnlDatabase.ResumeLayout(false);
-			this.panel1.ResumeLayout(false);
+			this.gbxOperation.ResumeLayout(false);
 			this.ResumeLayout(false);
 
 		}
@@ -622,13 +622,12 @@ namespace SelsaRen.Package
 		/// </summary>
 		private void CheckInterface()
 		{
-			// This is true when Windows authentication is checked, which disables the login
-			// fields.
-			bool enableSqlAuthentication = rbtWindowsAuthentication.Checked;
-			txtUserName.Enabled = !enableSqlAuthentication; 
-			txtPassword.Enabled = !enableSqlAuthentication; 
-			lblUserName.Enabled = !enableSqlAuthentication; 
-			lblPassword.Enabled = !enableSqlAuthentication; 
+			// Windows authentication disables the login fields.
+			bool windowsAuthentication = rbtWindowsAuthentication.Checked;
+			txtUserName.Enabled = !windowsAuthentication; 
+			txtPassword.Enabled = !windowsAuthentication; 
+			lblUserName.Enabled = !windowsAuthentication; 
+			lblPassword.Enabled = !windowsAuthentication; 
 			if (rbtEditDB.Checked)
 			{
 				cmbDatabase.Visible = true;
@@ -753,7 +752,7 @@ namespace SelsaRen.Package
 			}
 		}
 
-		private void buttonMoreInfo_Click(object sender, System.EventArgs e)
+		private void buttonAbout_Click(object sender, System.EventArgs e)
 		{
 			using (About about = new About())
 			{
@@ -770,7 +769,7 @@ namespace SelsaRen.Package
 			}
 		}
 
-		private void cmbSelect_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void radioButtonOperation_CheckedChanged(object sender, System.EventArgs e)
 		{
 			CheckInterface();
 		}
