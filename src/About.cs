@@ -112,9 +112,8 @@ namespace SelsaRen.Package
             }
             else
             {
-                // Subtracts pnlComments' designer height (112) so the form shrinks by exactly the
-                // hidden panel. If that panel's height changes, this number must change with it.
-                Height -= 112;
+                // The form shrinks by exactly the hidden panel.
+                Height -= pnlComments.Height;
             }
 
             if (Options.IsLegal)
@@ -123,10 +122,9 @@ namespace SelsaRen.Package
             }
             else
             {
-                // Subtracts pnlLegal's designer height (100). With both sections off, the
-                // 360-pixel client area becomes 148, leaving room for pnlMain (116) and the OK
-                // button.
-                Height -= 100;
+                // With both sections off, the 360-pixel client area becomes 148, leaving room
+                // for pnlMain (116) and the OK button.
+                Height -= pnlLegal.Height;
             }
 
             // Visibility is set after the text and height changes. The panels are docked to the
